@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace Scrpts.UI
+{
+    public class LaserColorUtility
+    {
+        public LaserColorUtility()
+        {
+
+        }
+    }
+}
