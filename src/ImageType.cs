@@ -1,0 +1,10 @@
+namespace Scrpts
+{
+    public enum ImageType
+    {
+        Fields,
+        MenuBackground,
+        GameBackground,
+        GameGridBackground
+    }
+}
