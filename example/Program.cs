@@ -165,10 +165,9 @@ namespace Example
             foreach (var item in UnityEngine.Object.FindObjectsOfType<ObjectUIExtension>())
             {
                 Console.WriteLine($"{Name(item.transform)}: in {Panel(item.transform.parent)} at {Points(item.transform.position)}, rotation {item.transform.eulerAngles.z:0.#}, ActuallyRowType {item.ActuallyRowType}");
-                var beam = item.transform.GetChild(0).GetComponent<LineRenderer>();
-                if (beam != null)
+                if (Beam(item) != null)
                 {
-                    Console.WriteLine("  beam: " + Points(Enumerable.Range(0, beam.positionCount).Select(beam.GetPosition).ToArray()));
+                    Console.WriteLine("  beam: " + Beam(item));
                 }
             }
             foreach (var menu in UnityEngine.Object.FindObjectsOfType<MenuAnimation>())
@@ -177,15 +176,24 @@ namespace Example
                 var star = (Transform)Scenes.Field(menu, "star").GetValue(menu);
                 Console.WriteLine($"menu laser: {Points(Enumerable.Range(0, laser.positionCount).Select(laser.GetPosition).ToArray())}; star angle {star.eulerAngles.z:0.#}");
             }
-            var sprites = UnityEngine.Object.FindObjectsOfType<ImageExtension>().Select(e => $"{e.name}: {Describe(e.GetComponent<Image>()?.sprite ?? e.GetComponent<SpriteRenderer>()?.sprite)}");
+            var sprites = UnityEngine.Object.FindObjectsOfType<ImageExtension>().Select(e => $"{e.name}: {Sprite(e)}");
             foreach (var group in sprites.GroupBy(s => s))
             {
                 Console.WriteLine($"sprite on {group.Key}" + (group.Count() > 1 ? $" ({group.Count()} objects)" : ""));
             }
         }
 
-        private static string Describe(Sprite sprite)
+        // The beam's points in world units, or null for an item that is no laser.
+        public static string Beam(ObjectUIExtension item)
         {
+            var beam = item.transform.GetChild(0).GetComponent<LineRenderer>();
+            return beam == null ? null : Points(Enumerable.Range(0, beam.positionCount).Select(beam.GetPosition).ToArray());
+        }
+
+        // The name and size of the sprite on the extension's Image or SpriteRenderer.
+        public static string Sprite(ImageExtension extension)
+        {
+            var sprite = extension.GetComponent<Image>()?.sprite ?? extension.GetComponent<SpriteRenderer>()?.sprite;
             return sprite == null ? "none" : $"{sprite.name} {sprite.texture.width}x{sprite.texture.height}";
         }
 
@@ -211,7 +219,7 @@ namespace Example
 
         private static string Points(params Vector3[] points)
         {
-            return string.Join(" ", points.Select(p => FormattableString.Invariant($"({p.x:0.##},{p.y:0.##})")));
+            return string.Join(" ", points.Select(p => FormattableString.Invariant($"({Math.Round(p.x, 2) + 0.0:0.##},{Math.Round(p.y, 2) + 0.0:0.##})")));
         }
     }
 }
