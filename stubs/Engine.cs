@@ -30,7 +30,7 @@ namespace UnityEngine
 
         public static void Frame()
         {
-            time += Time.fixedDeltaTime;
+            time += 0.02;
             Send("FixedUpdate", Live());
             Resume(r => r.body.Current is WaitForFixedUpdate);
             Send("Start", Live().Where(b => !b.started).Select(b => { b.started = true; return b; }).ToList());
