@@ -57,7 +57,7 @@ namespace Example
                     Cut();
                     return;
                 case "type":
-                    Type(line.Substring(line.IndexOf("type") + 5));
+                    Type(string.Join(" ", words.Skip(1)));
                     return;
                 default:
                     Console.WriteLine("commands: menu N, game C R, grid C R, drag X1 Y1 X2 Y2, frames N, cut, type TEXT");

@@ -33,7 +33,11 @@ namespace UnityEngine
             time += 0.02;
             Send("FixedUpdate", Live());
             Resume(r => r.body.Current is WaitForFixedUpdate);
-            Send("Start", Live().Where(b => !b.started).Select(b => { b.started = true; return b; }).ToList());
+            foreach (var behaviour in Live().Where(b => !b.started))
+            {
+                behaviour.started = true;
+                Call(behaviour, "Start");
+            }
             Send("Update", Live());
             Resume(Due);
             foreach (var group in ActiveComponents().OfType<HorizontalOrVerticalLayoutGroup>().ToList())
