@@ -31,14 +31,14 @@ namespace UnityEngine
         public static void Frame()
         {
             time += 0.02;
-            Send("FixedUpdate", Live());
+            Send("FixedUpdate");
             Resume(r => r.body.Current is WaitForFixedUpdate);
             foreach (var behaviour in Live().Where(b => !b.started))
             {
                 behaviour.started = true;
                 Call(behaviour, "Start");
             }
-            Send("Update", Live());
+            Send("Update");
             Resume(Due);
             foreach (var group in ActiveComponents().OfType<HorizontalOrVerticalLayoutGroup>().ToList())
             {
@@ -63,9 +63,9 @@ namespace UnityEngine
             return behaviours.Where(b => !b.destroyed && b.gameObject.activeInHierarchy).ToList();
         }
 
-        private static void Send(string message, List<MonoBehaviour> targets)
+        private static void Send(string message)
         {
-            targets.ForEach(b => Call(b, message));
+            Live().ForEach(b => Call(b, message));
         }
 
         // Finds the message by name on the class or its base classes, whatever its access.
