@@ -47,6 +47,7 @@ namespace Tests
             var home = item.transform.parent;
             Scene.Drag(item, Scene.Cell(Scenes.Shop, 0, 1));
             Assert.Equal(home, item.transform.parent);
+            Assert.Equal(Type.GameGrid, item.type);
             Scene.Drag(item, new Vector3(10f, 10f, 0f));
             Assert.Equal(home, item.transform.parent);
             Assert.Equal(home.position, item.transform.position);

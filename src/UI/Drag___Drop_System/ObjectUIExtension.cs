@@ -46,8 +46,8 @@ namespace Scrpts.UI.Drag___Drop_System
     public abstract class ObjectUIExtensionBase : MonoBehaviour, IPointerDownHandler, IDragHandler, IPointerUpHandler
     {
         /// <summary>
-        /// Category sent to panels when asking whether they accept this object; every release that
-        /// had a target overwrites it with that panel's type.
+        /// Category sent to panels when asking whether they accept this object; every release on a
+        /// panel that accepts it overwrites it with that panel's type.
         /// </summary>
         public PanelUIExtension.Type type;
         /// <summary>
@@ -154,8 +154,10 @@ namespace Scrpts.UI.Drag___Drop_System
                 {
                     newParent = lastParent;
                 }
-            
-                type = newPanel.GetType();
+                else
+                {
+                    type = newPanel.GetType();
+                }
             }
             
             _transform.SetParent(newParent);
