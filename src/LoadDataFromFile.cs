@@ -127,11 +127,10 @@ namespace Scrpts
             path = Path.Combine(path, fileName);
 
             byte[] fieldFile = File.ReadAllBytes(path);
+            texture.LoadImage(fieldFile);
 
             var rectSize = GetRectSize(type);
-            Rect rectForSprite = new Rect(new Vector2(0f, 0f), new Vector2(rectSize[0], rectSize[1]));
-
-            texture.LoadImage(fieldFile);
+            Rect rectForSprite = new Rect(new Vector2(0f, 0f), new Vector2(Mathf.Min(rectSize[0], texture.width), Mathf.Min(rectSize[1], texture.height)));
 
             var spriteSize = GetSpriteSize(type);
             Sprite image = Sprite.Create(texture, rectForSprite, new Vector2(spriteSize[0], spriteSize[1]));

@@ -142,8 +142,13 @@ namespace UnityEngine
 
         public Vector2 pivot { get; private set; }
 
+        // A rect that reaches outside the texture makes no sprite.
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
+            if (rect.position.x < 0 || rect.position.y < 0 || rect.position.x + rect.size.x > texture.width || rect.position.y + rect.size.y > texture.height)
+            {
+                throw new System.ArgumentException($"a {rect.size.x}x{rect.size.y} rect is outside a {texture.width}x{texture.height} texture");
+            }
             return new Sprite { texture = texture, rect = rect, pivot = pivot };
         }
     }

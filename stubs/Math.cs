@@ -163,5 +163,7 @@ namespace UnityEngine
         public static float Sqrt(float f) => MathF.Sqrt(f);
 
         public static float Pow(float f, float p) => MathF.Pow(f, p);
+
+        public static int Min(int a, int b) => Math.Min(a, b);
     }
 }

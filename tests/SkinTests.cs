@@ -41,6 +41,9 @@ namespace Tests
             File.Copy(Path.Combine(data, "fields", "field.png"), Path.Combine(data, "backgrounds", "game", "swapped.png"));
             Program.Frames(50);
             Assert.Equal("swapped 136x136", Scene.Sprite("GameBackground"));
+            File.Copy(Path.Combine(data, "backgrounds", "game_grid", "game_grid.png"), Path.Combine(data, "fields", "field.png"), true);
+            Program.Frames(50);
+            Assert.Equal(new[] { "field 32x32", "field 32x32" }, UnityEngine.Object.FindObjectsOfType<ImageExtension>().Skip(2).Select(Program.Sprite));
         }
 
         [Fact]
