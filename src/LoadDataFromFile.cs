@@ -139,17 +139,31 @@ namespace Scrpts
             switch (type)
             {
                 case ImageType.Fields:
+                    Release(GameFieldSprite);
                     GameFieldSprite = image;
                     break;
                 case ImageType.MenuBackground:
+                    Release(MenuBackgroundSprite);
                     MenuBackgroundSprite = image;
                     break;
                 case ImageType.GameBackground:
+                    Release(GameBackgroundSprite);
                     GameBackgroundSprite = image;
                     break;
                 case ImageType.GameGridBackground:
+                    Release(GameGridBackgroundSprite);
                     GameGridBackgroundSprite = image;
                     break;
+            }
+        }
+
+        // Each load makes a new texture and sprite; the ones they replace are destroyed.
+        private static void Release(Sprite sprite)
+        {
+            if (sprite != null)
+            {
+                Object.Destroy(sprite.texture);
+                Object.Destroy(sprite);
             }
         }
 

@@ -29,7 +29,18 @@ namespace UnityEngine
 
         public static GameObject Instantiate(GameObject original, Transform parent) => Engine.Instantiate(original, parent);
 
-        public static void Destroy(GameObject obj) => Engine.Destroy(obj);
+        // A game object goes at the end of the frame; a texture or sprite at once.
+        public static void Destroy(Object obj)
+        {
+            if (obj is GameObject gameObject)
+            {
+                Engine.Destroy(gameObject);
+            }
+            else
+            {
+                obj.destroyed = true;
+            }
+        }
 
         public static void DontDestroyOnLoad(GameObject target) => Engine.Keep(target);
 

@@ -37,10 +37,13 @@ namespace Tests
             Program.Game(2, 1);
             Program.Frames(50);
             Assert.Equal(new[] { "game 64x64", "game_grid 32x32", "field 136x136", "field 136x136" }, UnityEngine.Object.FindObjectsOfType<ImageExtension>().Select(Program.Sprite));
+            var shown = UnityEngine.Object.FindObjectsOfType<ImageExtension>()[0].GetComponent<SpriteRenderer>().sprite;
+            var texture = shown.texture;
             File.Delete(Path.Combine(data, "backgrounds", "game", "game.png"));
             File.Copy(Path.Combine(data, "fields", "field.png"), Path.Combine(data, "backgrounds", "game", "swapped.png"));
             Program.Frames(50);
             Assert.Equal("swapped 136x136", Scene.Sprite("GameBackground"));
+            Assert.True(shown == null && texture == null);
             File.Copy(Path.Combine(data, "backgrounds", "game_grid", "game_grid.png"), Path.Combine(data, "fields", "field.png"), true);
             Program.Frames(50);
             Assert.Equal(new[] { "field 32x32", "field 32x32" }, UnityEngine.Object.FindObjectsOfType<ImageExtension>().Skip(2).Select(Program.Sprite));
