@@ -243,7 +243,7 @@ namespace Scrpts
                     return Path.Combine("backgrounds", "game_grid");
             }
 
-            return Path.Combine(new string[1] { "fields" });
+            return Path.Combine("fields");
         }
     }
 }
