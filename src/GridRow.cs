@@ -23,16 +23,16 @@ namespace Scrpts
 
         private void OnAddCells( GameObject prefab, int cellCount )
         {
-            var cellPrefabArray = new GridCell[cellCount];
+            var cells = new GridCell[cellCount];
             for ( int i = 0; i < cellCount; i++)
             {
                 var newCell = Instantiate(prefab, transform).GetComponent<GridCell>();
                 newCell.UpdateGridCell();
 
-                cellPrefabArray[i] = newCell;
+                cells[i] = newCell;
             }
 
-            Cells = cellPrefabArray;
+            Cells = cells;
         }
 
         private void OnRemoveCells()

@@ -38,8 +38,8 @@ namespace Scrpts
                 if (panels.Length >= ObjectsToSpawn.Length)
                     if (i < gridControler.GridSize.x * gridControler.GridSize.y)
                     {
-                        var actuallyPrefab = Instantiate(ObjectsToSpawn[i].Prefab, panels[i].transform);
-                        actuallyPrefab.GetComponent<ObjectUIExtension>().transform.rotation = Quaternion.Euler(0, 0, ObjectsToSpawn[i].RotationZ);
+                        var spawnedObject = Instantiate(ObjectsToSpawn[i].Prefab, panels[i].transform);
+                        spawnedObject.GetComponent<ObjectUIExtension>().transform.rotation = Quaternion.Euler(0, 0, ObjectsToSpawn[i].RotationZ);
                     }
             }
         }
